@@ -254,6 +254,7 @@ namespace Calrano
                     {
                         SetCustomRay( ((Ray)data).origin, ((Ray)data).direction );
                     }
+                    SelectTarget();
                 break;
 
 
@@ -429,6 +430,20 @@ namespace Calrano
         }
        
         
+
+        void SelectTarget()
+        {
+            // il target è ciò che il ray colpisce: quando cambia si deseleziona il vecchio e si seleziona il nuovo
+            RaycastHit hit;
+            Physics.Raycast(new Ray(m_ray.position, m_ray.forward), out hit, float.MaxValue);
+            GameObject target = (hit.collider != null) ? hit.collider.gameObject : null;
+            if (target == m_currentTarget) return;
+
+            if (m_currentTarget != null) DeliverMessage(EntityMessage.INPUTMANAGER_ItemDeselected, m_currentTarget);
+            if (target != null) DeliverMessage(EntityMessage.INPUTMANAGER_ItemSelected, target);
+        }
+
+
 
         void SetSwipe(SwipeType swipeType)
         {
