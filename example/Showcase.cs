@@ -100,6 +100,7 @@ public class Showcase
 
         m_gameManager = Add("GameManager").AddComponent<GameManager>();
         m_gameManager.m_buildModality = (input == InputModality.GearVR_Controller) ? BuildModality.GearVR : BuildModality.Cardboard;
+        OVRInput.connectedController = (input == InputModality.GearVR_Controller) ? OVRInput.Controller.RTrackedRemote : OVRInput.Controller.None;
         m_gameManager.m_bkgLimbo = Add("Limbo");
         m_gameManager.m_bkgIndoor = Add("Indoor");
         m_gameManager.m_bkgOutdoor = Add("Outdoor");
@@ -163,8 +164,20 @@ public class Showcase
         {
             case "mouse0":  Input.SetMouseButton(0, down); return true;
             case "mouse1":  Input.SetMouseButton(1, down); return true;
+            case "trigger": return Press(OVRInput.Button.PrimaryIndexTrigger, down);
+            case "touchpad": return Press(OVRInput.Button.PrimaryTouchpad, down);
+            case "back":    return Press(OVRInput.Button.Back, down);
             default:        return false;
         }
+    }
+
+    private static bool Press(OVRInput.Button button, bool down)
+    {
+        if (down)
+            OVRInput.pressedButtons.Add(button);
+        else
+            OVRInput.pressedButtons.Remove(button);
+        return true;
     }
 
     private static bool TryParse(string word, out float value)

@@ -52,13 +52,27 @@ namespace Calrano
 
         private void GetController()
         {
+            bool bConnected = ControllerIsConnected();
+            ShowController(bConnected);
+            if (!bConnected) return;
 
+            // il raggio parte dal controller, e la reticle sta dove colpisce
+            Ray ray = new Ray(m_controller.position, m_controller.forward);
+            EntityDB.SendMessage(EntityType.InputManager, string.Empty, EntityMessage.INPUTMANAGER_SetCustomRay, ray);
+
+            RaycastHit hit;
+            float distance = Physics.Raycast(ray, out hit, m_defaultDistance) ? hit.distance : m_defaultDistance;
+            m_reticle.position = ray.origin + ray.direction * Mathf.Clamp(distance, m_minDistance, m_defaultDistance);
+
+            EntityDB.SendMessage(EntityType.InputManager, string.Empty, EntityMessage.INPUTMANAGER_SetTouch, OVRInput.Get(OVRInput.Button.PrimaryIndexTrigger));
+            EntityDB.SendMessage(EntityType.InputManager, string.Empty, EntityMessage.INPUTMANAGER_SetTouch2, OVRInput.Get(OVRInput.Button.PrimaryTouchpad));
+            EntityDB.SendMessage(EntityType.InputManager, string.Empty, EntityMessage.INPUTMANAGER_SetTouch3, OVRInput.Get(OVRInput.Button.Back));
         }
 
 
         private bool ControllerIsConnected()
         {
-            return false;
+            return OVRInput.IsControllerConnected(OVRInput.Controller.RTrackedRemote);
         }
 
 

@@ -224,4 +224,18 @@ public class ShowcaseTests
         Assert.False(flags.gameObject.activeSelf);
         Assert.Equal(0f, flags.alpha);
     }
+
+    [Fact]
+    public void TheGearVRControllerPointsAndClicksOnlyWhileConnected()
+    {
+        Showcase showcase = Start(InputModality.GearVR_Controller);
+        Run(showcase, "look btnOutdoor", "press trigger", "release trigger", "wait 0.5");
+        Assert.Equal(EntityState.GAMEMANAGER_Outdoor, State(showcase));
+        Assert.Equal(BuildModality.GearVR, GeneralData.buildModality);
+
+        OVRInput.connectedController = OVRInput.Controller.None;
+        Run(showcase, "look btnBack", "press trigger", "release trigger", "wait 0.5");
+        Assert.False(Active(showcase, "ControllerRoot"));
+        Assert.Equal(EntityState.GAMEMANAGER_Outdoor, State(showcase));
+    }
 }
