@@ -117,9 +117,9 @@ public class Showcase
         float x = 0f, y = 0f;
         switch ((words.Length == 0) ? "" : words[0])
         {
-            case "look" when words.Length == 2 && Find(words[1]) != null:
-                m_camera.LookAt(Find(words[1]).transform.position, Vector3.up);
-                m_controller.LookAt(Find(words[1]).transform.position, Vector3.up);
+            case "look" when words.Length == 2 && Find(words[1]) is GameObject target:
+                m_camera.LookAt(target.transform.position, Vector3.up);
+                m_controller.LookAt(target.transform.position, Vector3.up);
                 break;
 
             case "mouse" when words.Length == 3 && TryParse(words[1], out x) && TryParse(words[2], out y):
