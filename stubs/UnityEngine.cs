@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -51,16 +52,6 @@ namespace UnityEngine
             Input.mousePosition = Vector3.zero;
             Input.s_mouseButtons.Clear();
             Application.isQuitRequested = false;
-        }
-
-        internal static T FindFirst<T>() where T : Component
-        {
-            foreach (Component component in s_components)
-            {
-                if (component is T found && component.gameObject.activeInHierarchy)
-                    return found;
-            }
-            return null;
         }
 
         internal static IEnumerable<T> FindAll<T>() where T : Component
@@ -258,7 +249,7 @@ namespace UnityEngine
         public int      pixelHeight = 1080;
         public float    fieldOfView = 60f;
 
-        public static Camera main { get { return Host.FindFirst<Camera>(); } }
+        public static Camera main { get { return Host.FindAll<Camera>().FirstOrDefault(); } }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
