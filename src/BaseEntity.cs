@@ -216,9 +216,10 @@ namespace Calrano
 
         void OnDestroy()
         {
-            // Removes by current type and name; a renamed GameObject must go through
-            // EntityDB.SetEntityName or this lookup misses it.
-            EntityDB.RemoveEntity(GetType().Name, name);
+            // Removes its own registration by current type and name; a renamed GameObject must go
+            // through EntityDB.SetEntityName or this lookup misses it.
+            if (EntityDB.GetEntity(GetType().Name, name) == this)
+                EntityDB.RemoveEntity(GetType().Name, name);
         }
     }
 }

@@ -66,9 +66,9 @@ namespace Calrano
                     delayedMsg.m_nAttempt++;
                     // The retry calls SendMessage with the remaining delay, now at most 0, so it
                     // goes out immediately; if the recipient is still missing a fresh message is
-                    // queued with the attempt count reset to 0.
+                    // queued carrying the attempt count.
                     if (delayedMsg.m_nAttempt <= DelayedMessage.maxAttempts)
-                        SendMessage(delayedMsg.m_addresseeType, delayedMsg.m_addresseeName, delayedMsg.m_message, delayedMsg.m_data, delayedMsg.m_delay);
+                        SendMessage(delayedMsg.m_addresseeType, delayedMsg.m_addresseeName, delayedMsg.m_message, delayedMsg.m_data, delayedMsg.m_delay, delayedMsg.m_nAttempt);
 
                     // Removed whether or not it was sent; decrementing i keeps the loop on the
                     // element that shifted into this slot.
@@ -84,8 +84,9 @@ namespace Calrano
         {
             string entityType = ent.GetType().Name;
             string entityName = ent.name;
-            // Duplicate type and name pairs are ignored silently, before the singleton check runs.
-            if (GetEntity(entityType, entityName) != null)
+            // An entity already registered is ignored; another with its type and name goes on to
+            // the singleton check.
+            if (GetEntity(entityType, entityName) == ent)
                 return;
 
             if (!m_entities.ContainsKey(entityType))
@@ -232,7 +233,7 @@ namespace Calrano
 
 #region messaging
 
-        public static void SendMessage(string addresseeType, string addresseeName, EntityMessage msg, object data = null, float delay = 0f)
+        public static void SendMessage(string addresseeType, string addresseeName, EntityMessage msg, object data = null, float delay = 0f, int nAttempt = 0)
         {
             // se bisogna dare un delay al messaggio..lo bufferizzo e lo spedisco automaticamente grazie all'update loop che c'è in EntityDB su tutti i buffer
             if (delay > 0f)
@@ -271,7 +272,7 @@ namespace Calrano
                 // se non l'ho trovata... può essere che non sia ancora stata creata..risendo comunque il messaggio con delay==0.1
                 else
                 {
-                    m_delayedMessages.Add(new DelayedMessage(addresseeType, addresseeName, msg, data, 0.1f));
+                    m_delayedMessages.Add(new DelayedMessage(addresseeType, addresseeName, msg, data, 0.1f, nAttempt));
                 }
                 return;
 
@@ -288,7 +289,7 @@ namespace Calrano
                 // se non l'ho trovata... può essere che non sia ancora stata creata..risendo comunque il messaggio con delay==0.1
                 else
                 {
-                    m_delayedMessages.Add(new DelayedMessage(addresseeType, addresseeName, msg, data, 0.1f));
+                    m_delayedMessages.Add(new DelayedMessage(addresseeType, addresseeName, msg, data, 0.1f, nAttempt));
                 }
 
                 return;
@@ -305,7 +306,7 @@ namespace Calrano
             // se non l'ho trovata... può essere che non sia ancora stata creata..risendo comunque il messaggio con delay==0.1
             else
             {
-                m_delayedMessages.Add(new DelayedMessage(addresseeType, addresseeName, msg, data, 0.1f));
+                m_delayedMessages.Add(new DelayedMessage(addresseeType, addresseeName, msg, data, 0.1f, nAttempt));
             }
         }
 

@@ -123,9 +123,8 @@ namespace Calrano
 
                 case "it":
                 case "en":
-                    // Only the stored language changes; languageAndRegion keeps the value built in
-                    // Start.
                     GeneralData.language = btnName;
+                    GeneralData.languageAndRegion = GeneralData.language + '-' + GeneralData.region;
                     PlayerPrefs.SetString("DAvr360_language", GeneralData.language);
                     break;
 

@@ -77,6 +77,13 @@ public class EntityDBTests
         Probe late = Probe.Make("late");
         Wait(0.2f);
         Assert.Equal(new[] { EntityMessage.GENERIC_Quit }, late.m_received);
+
+        // one that never registers is given up after maxAttempts retries
+        EntityDB.SendMessage("Probe", "never", EntityMessage.GENERIC_Quit);
+        Wait(4f);
+        Probe never = Probe.Make("never");
+        Wait(0.2f);
+        Assert.Empty(never.m_received);
     }
 
     [Fact]
@@ -91,6 +98,9 @@ public class EntityDBTests
         Probe duplicate = Probe.Make("c", true);
         Assert.False(duplicate);
         Assert.Null(EntityDB.GetEntity("Probe", "c"));
+        Probe twin = Probe.Make("b", true);
+        Assert.False(twin);
+        Assert.Same(a, EntityDB.GetEntity("Probe", "b"));
 
         // destroying it removes it under the new name
         Object.Destroy(a.gameObject);

@@ -123,6 +123,7 @@ public class ShowcaseTests
     {
         Click(Start(), "en");
         Assert.Equal("en", GeneralData.language);
+        Assert.StartsWith("en-", GeneralData.languageAndRegion);
 
         Start();
         Assert.Equal("en", GeneralData.language);
