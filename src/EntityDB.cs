@@ -92,7 +92,6 @@ namespace Calrano
             if (!m_entities.ContainsKey(entityType))
             {
                 m_entities.Add(entityType, new Dictionary<string, BaseEntity>());
-                m_entities[entityType] = new Dictionary<string, BaseEntity>();
             }
 
             // controlla se il singleton non è un duplicato

@@ -39,10 +39,9 @@ namespace Calrano
 
             // inizializza l'oggetto JSON per le stringhe dell'UI
             TextAsset GD_textAsset = Resources.Load("GeneralData") as TextAsset;
-            string GeneralData_string = GD_textAsset.ToString();
             // Throws if the GeneralData resource is missing or has no "Strings" object; nothing
             // here catches it, so the rest of Start would not run.
-            GeneralData.localizedString = JObject.Parse(GeneralData_string)["Strings"].Value<JObject>();
+            GeneralData.localizedString = JObject.Parse(GD_textAsset.ToString())["Strings"].Value<JObject>();
 
             // The state must be set before InitializeState, which reads the current state to
             // decide what to show.

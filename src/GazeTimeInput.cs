@@ -47,7 +47,7 @@ namespace Calrano
             RaycastHit hit;
             // The ray only positions the reticle; the target itself comes from InputManager's item
             // selected and deselected messages.
-            Physics.Raycast(ray, out hit, (float) m_defaultDistance);
+            Physics.Raycast(ray, out hit, m_defaultDistance);
 
             if (hit.collider == null)
             {
@@ -58,7 +58,7 @@ namespace Calrano
                 m_cnvReticle.gameObject.SetActive(true);
 
                 // imposta la distanza del crosshair rispetto al suo viewer
-                m_cnvReticle.planeDistance = (float) Mathf.Clamp(hit.distance, m_minDistance, m_defaultDistance);
+                m_cnvReticle.planeDistance = Mathf.Clamp(hit.distance, m_minDistance, m_defaultDistance);
             }
 
             // The gaze ray always points straight ahead from the camera.

@@ -41,7 +41,7 @@ public class MyButton : MonoBehaviour
         Calrano.InputManager.PlaySound(Calrano.InputSound.Click);
 
         // prepara il messaggio
-        string entityName = "BROADCAST";
+        string entityName = Calrano.EntityType.BROADCAST;
         if (m_entityToNotify != null)
             entityName = m_entityToNotify.GetType().Name;
 
